@@ -105,6 +105,7 @@ namespace CalreNo
             mediaElement.FirstFrame1 += new EventHandler(mediaElement_FirstFrame1);
             mediaElement.FirstFrame2 += new EventHandler(mediaElement_FirstFrame2);
             mediaElement.FirstFrame3 += new EventHandler(mediaElement_FirstFrame3);
+            mediaElement.EndOfStream += new EventHandler(mediaElement_EndOfStream);
 
             // Opening is deferred to a later dispatcher turn so Loaded can finish first, including
             // the timers and window placement below.
