@@ -367,6 +367,11 @@ namespace CalreNo
             {
                 messageTimer.Stop();
             }
+
+            if (retryTimer != null)
+            {
+                retryTimer.Stop();
+            }
             // Rendering stops right away. Shutdown and stopping the remote relay are posted to a
             // later dispatcher turn.
             mediaElement.StopRender();
@@ -387,12 +392,15 @@ namespace CalreNo
         /// <summary>
         /// When the periodic protection check fails, playback stops before the message box is
         /// shown. The box is modal, so without this the video would keep playing while it waits.
+        /// This timer and the watchdog are stopped first, as timers still tick while the box waits.
         /// </summary>
         private void hdcpTimer_Tick(object sender, EventArgs e)
         {
             int ret = MediaPlayer.CheckProtect();
             if (ret != 0)
             {
+                hdcpTimer.Stop();
+                retryTimer.Stop();
                 this.mediaElement.StopRender();
                 this.Dispatcher.BeginInvoke((Action)(() =>
                 {
@@ -414,8 +422,7 @@ namespace CalreNo
                 {
                     System.Windows.MessageBox.Show("デジタル放送のコンテンツ保護により、著作権保護をサポートしていないディスプレイ環境では、視聴できません");
                 }
-                // Close runs Window_Closing, which stops this timer and shuts the player down
-                // again.
+                // Close runs Window_Closing, which shuts the player down again.
                 this.Close();
             }
         }
