@@ -946,13 +946,13 @@ namespace CalreNo
         {
             MainWindowModel m = GetViewModel();
 
-            // lastType is true when the channel number changed in this update. Recording messages
-            // are skipped on a channel change, so the status that comes with a switch does not
-            // look like a recording start or stop.
-            bool lastType = false;
+            // channelChanged is true when the channel number changed in this update. Recording
+            // messages are skipped on a channel change, so the status that comes with a switch
+            // does not look like a recording start or stop.
+            bool channelChanged = false;
             if (m.ChannelNo != tuner.ChannelNo)
             {
-                lastType = true;
+                channelChanged = true;
             }
 
             m.ChannelNo = tuner.ChannelNo;
@@ -1025,7 +1025,7 @@ namespace CalreNo
             // buttons have no message of their own; the next poll shows it.
             if (tuner.DoRecord == 0)
             {
-                if (!lastType)
+                if (!channelChanged)
                 {
                     if (m.IsRec)
                     {
@@ -1040,7 +1040,7 @@ namespace CalreNo
             }
             else
             {
-                if (!lastType)
+                if (!channelChanged)
                 {
                     if (!m.IsRec)
                     {
