@@ -541,7 +541,7 @@ namespace CalreNo
         /// </summary>
         private void Command_ButtonClick(object sender, EventArgs e)
         {
-            Menu_Close();
+            ToggleMenu();
         }
 
         /// <summary>
@@ -555,7 +555,7 @@ namespace CalreNo
             closeTimer.Stop();
         }
 
-        private void Menu_Close()
+        private void ToggleMenu()
         {
             if (!is_show)
             {
