@@ -27,7 +27,7 @@ namespace CalreNoLib
         /// <summary>
         /// Returns null when the server has no such event.
         /// </summary>
-        public Task<EventRecord> GetEvnetInfo(int type, int serviceId, int eventId)
+        public Task<EventRecord> GetEventInfo(int type, int serviceId, int eventId)
         {
             return Get<EventRecord>("/api/event?type=" + type + "&sid=" + serviceId + "&eid=" + eventId);
         }

@@ -725,7 +725,7 @@ namespace CalreNo
 
                 // The event is looked up from the last polled type, service and event IDs, which
                 // can be up to one poll interval old.
-                EventRecord record = await http.GetEvnetInfo(currentType, currentServiceID, currentEventID);
+                EventRecord record = await http.GetEventInfo(currentType, currentServiceID, currentEventID);
 
                 MainWindowModel m = GetViewModel();
                 m.ChannelNoAndName = m.ChannelNo + " " + m.ServiceName;

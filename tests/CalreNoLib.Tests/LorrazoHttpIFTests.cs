@@ -49,10 +49,10 @@ namespace CalreNoLib.Tests
             TunerStatus status = (await http.GetDeviceStatus())[1];
             Assert.Equal((1, 23608, 9, 0), (status.Type, status.ServiceID, status.ChannelNo, status.AudioIndex));
 
-            EventRecord record = await http.GetEvnetInfo(status.Type, status.ServiceID, status.EventID);
+            EventRecord record = await http.GetEventInfo(status.Type, status.ServiceID, status.EventID);
             Assert.True(record.StartTime < record.EndTime);
             Assert.Contains("<br>", record.Description);
-            Assert.Null(await http.GetEvnetInfo(status.Type, status.ServiceID, status.EventID + 1));
+            Assert.Null(await http.GetEventInfo(status.Type, status.ServiceID, status.EventID + 1));
         }
 
         [Fact]
