@@ -1353,7 +1353,7 @@ namespace CalreNo
         private async void dispatcherTimer_Tick(object sender, EventArgs e)
         {
             this.index++;
-            if (this.index == 10)
+            if (this.index == this.service_id.Length)
             {
                 this.index = 0;
             }
